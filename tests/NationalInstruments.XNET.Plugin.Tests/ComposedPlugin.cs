@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.ComponentModel.Composition.Hosting;
 using System.Linq;
 using NationalInstruments.ExecutionFramework;
@@ -20,7 +21,7 @@ namespace NationalInstruments.XNET.Plugin.Tests
         /// </summary>
         public static RuntimeNameControlProviderBase Provider()
         {
-            return Compose().GetExports<RuntimeNameControlProviderBase, System.Collections.Generic.IDictionary<string, object>>()
+            return Compose().GetExports<RuntimeNameControlProviderBase, IDictionary<string, object>>()
                 .Single(export => (string)export.Metadata["UdrNamespace"] == "xnet").Value;
         }
     }
