@@ -7,10 +7,10 @@ namespace NationalInstruments.XNET.Plugin.Tests
 {
     public class NameControlProviderTests
     {
-        private static string IconPath(string udrClass, NameControlIconSize size)
+        private static string IconPath(RuntimeNameControlProviderBase provider, string udrClass, NameControlIconSize size)
         {
             var instanceData = new InstanceDataDictionary { UdrClass = udrClass };
-            return ComposedPlugin.Provider().GetIcon(instanceData, string.Empty, size, null).Uri.AbsolutePath;
+            return provider.GetIcon(instanceData, string.Empty, size, null).Uri.AbsolutePath;
         }
 
         [Fact]
@@ -26,10 +26,12 @@ namespace NationalInstruments.XNET.Plugin.Tests
         [Fact]
         public void GivesTheConstantGlyphWhenSmallAndTheControlGlyphOtherwise()
         {
-            Assert.EndsWith("/Resources/XNETFrameConstantGlyph_16x16.xml", IconPath("XNET Frame", NameControlIconSize.Small));
-            Assert.EndsWith("/Resources/XNETFrameControlGlyph_24x24.xml", IconPath("XNET Frame", NameControlIconSize.Large));
-            Assert.EndsWith("/Resources/XNETRefnumsConstantIcon.xml", IconPath("XNET System", NameControlIconSize.Large));
-            Assert.EndsWith("/Resources/XNETRefnumsConstantIcon.xml", IconPath("XNET Unknown", NameControlIconSize.Small));
+            var provider = ComposedPlugin.Provider();
+
+            Assert.EndsWith("/Resources/XNETFrameConstantGlyph_16x16.xml", IconPath(provider, "XNET Frame", NameControlIconSize.Small));
+            Assert.EndsWith("/Resources/XNETFrameControlGlyph_24x24.xml", IconPath(provider, "XNET Frame", NameControlIconSize.Large));
+            Assert.EndsWith("/Resources/XNETRefnumsConstantIcon.xml", IconPath(provider, "XNET System", NameControlIconSize.Large));
+            Assert.EndsWith("/Resources/XNETRefnumsConstantIcon.xml", IconPath(provider, "XNET Unknown", NameControlIconSize.Small));
         }
 
         [Fact]
@@ -37,7 +39,7 @@ namespace NationalInstruments.XNET.Plugin.Tests
         {
             var provider = ComposedPlugin.Provider();
             var paths = provider.SupportedUdrClasses
-                .SelectMany(udrClass => new[] { NameControlIconSize.Small, NameControlIconSize.Large }.Select(size => IconPath(udrClass, size)))
+                .SelectMany(udrClass => new[] { NameControlIconSize.Small, NameControlIconSize.Large }.Select(size => IconPath(provider, udrClass, size)))
                 .ToList();
 
             Assert.Equal(30, paths.Count);
