@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel.Composition.Hosting;
 using System.Linq;
 using NationalInstruments.ExecutionFramework;
+using NationalInstruments.XNET.Plugin.Refnums;
 using NationalInstruments.XNET.RunTime.Plugin;
 
 namespace NationalInstruments.XNET.Examples
@@ -24,7 +25,7 @@ namespace NationalInstruments.XNET.Examples
             using (var container = new CompositionContainer(new AssemblyCatalog(typeof(NameControlProvider).Assembly)))
             {
                 RuntimeNameControlProviderBase provider = container.GetExports<RuntimeNameControlProviderBase, IDictionary<string, object>>()
-                    .Single(export => (string)export.Metadata["UdrNamespace"] == "xnet").Value;
+                    .Single(export => (string)export.Metadata["UdrNamespace"] == XnetRefnumInformation.UdrNamespace).Value;
                 var instanceData = new InstanceDataDictionary { UdrClass = args[0] };
 
                 PrintResources(provider, instanceData);

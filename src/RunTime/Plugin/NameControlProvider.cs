@@ -3,13 +3,14 @@ using System.ComponentModel.Composition;
 using System.Linq;
 using System.Threading.Tasks;
 using NationalInstruments.ExecutionFramework;
+using NationalInstruments.XNET.Plugin.Refnums;
 
 namespace NationalInstruments.XNET.RunTime.Plugin
 {
     /// <summary>
     /// Support for name controls, both UI and API.
     /// </summary>
-    [ExportNameControlProvider("xnet")]
+    [ExportNameControlProvider(XnetRefnumInformation.UdrNamespace)]
     public class NameControlProvider : RuntimeNameControlProviderBase, IPartImportsSatisfiedNotification
     {
         /// <summary>

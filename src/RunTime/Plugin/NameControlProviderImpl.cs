@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using NationalInstruments.ExecutionFramework;
+using NationalInstruments.XNET.Plugin.Refnums;
 using NixlvApi = NationalInstruments.XNET.Internal.NixlvApi;
 
 namespace NationalInstruments.XNET.RunTime.Plugin
@@ -49,7 +50,7 @@ namespace NationalInstruments.XNET.RunTime.Plugin
         {
             get
             {
-                yield return "xnet";
+                yield return XnetRefnumInformation.UdrNamespace;
             }
         }
 
