@@ -42,7 +42,7 @@ namespace NationalInstruments.XNET.RunTime.Plugin
         internal IXnetApi XnetApi { get; set; }
 
         /// <summary>
-        /// Called when imports are all satisified.
+        /// Called when imports are all satisfied.
         /// </summary>
         public void OnImportsSatisfied()
         {

@@ -7,7 +7,7 @@ using NixlvApi = NationalInstruments.XNET.Internal.NixlvApi;
 namespace NationalInstruments.XNET.RunTime.Plugin
 {
     /// <summary>
-    /// An abstration of the XNET API.
+    /// An abstraction of the XNET API.
     /// </summary>
     public interface IXnetApi
     {
